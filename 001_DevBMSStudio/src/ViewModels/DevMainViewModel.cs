@@ -20,7 +20,6 @@ using DevBMSStudio.Properties;
 using DevBMSStudio.Views;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Grid;
 using Window = System.Windows.Window;
 
 namespace DevBMSStudio.ViewModels
@@ -859,8 +858,8 @@ namespace DevBMSStudio.ViewModels
                         if (modItem != null)
                         {
                             modItem.VarValue = ((response.GetByteData(0) & 0x01) == 0x01)
-                                ? FunSwitchStatus.SetON
-                                : FunSwitchStatus.SetOFF;
+                                ? FunSwitchStatus.ON
+                                : FunSwitchStatus.OFF;
 
                             DisposeSuccessDialog(false);
                         }
@@ -1162,9 +1161,8 @@ namespace DevBMSStudio.ViewModels
                 if (historyErrorNum < Settings.Default.FaultToleranceNum)
                 {
                     historyErrorNum++;
-                    //协议第一条读取地址为21930（556AH）
-                    //BMS中第一条指令为21929（5569H）
-                    if (reqFrame.AskNumber == 0x556A)
+                    //协议第一条读取地址为21930（55AAH）
+                    if (reqFrame.AskNumber == 0x55AA)
                     {
                         if (BLLCommon.studioCtrl.UploadingRangeHistoryWarn || BLLCommon.studioCtrl.UploadingAllHistoryWarn)
                             FramesEnterQueue(GetRTUFrameClass.ReqHIAFrame(ReqHistoryType.Next));

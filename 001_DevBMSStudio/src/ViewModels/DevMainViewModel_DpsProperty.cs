@@ -175,11 +175,11 @@ namespace DevBMSStudio.ViewModels
 
             // At least one pack must stay selected, so pack 0 is forced on. Setting IsParallel
             // re-enters this method through ItemPropertyChanged. The flag written in this branch
-            // is bit 1.
+            // is bit 0, pack 0's.
             if (packsFlag == 0)
             {
                 PackDataModelList[0].IsParallel = true;
-                Settings.Default.PacksFlag = (Convert.ToUInt32(1 << 1));
+                Settings.Default.PacksFlag = (Convert.ToUInt32(1 << 0));
             }
             else
             {
@@ -311,7 +311,7 @@ namespace DevBMSStudio.ViewModels
             {
                 // Shrinking removes packs from the end and recomputes the flags. Growing appends
                 // packs named Pack #01, Pack #02 and so on, with 0-based IDs.
-                if (totalPackNum != value)
+                if (PackDataModelList.Count != value)
                 {
                     //SLAVE_0地址为0~5个一组，每个pack包含6个slave，【第一组为Pack01，0~5解析后数据录入Pack01中；第二组数据录入Pack02】，....
                     //理论上应该7个（4主板数据+2系统网络数据+1超级Slave数据）
@@ -883,7 +883,7 @@ namespace DevBMSStudio.ViewModels
                     {
                         try
                         {
-                            MdbDataLoad.LoadParamValueFile(dlg.FileName);
+                            MdbDataLoad.LoadParamValueFile(dlg.FileName, false);
                             DXMessageBox.Show((string)Application.Current.Resources["UILoad"] + (string)Application.Current.Resources["CSSuccess"], (string)Application.Current.Resources["CSPrompt"], MessageBoxButton.OK, MessageBoxImage.Information);
                         }
                         catch (Exception ex)

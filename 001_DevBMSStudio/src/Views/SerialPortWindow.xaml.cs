@@ -7,9 +7,7 @@ using System.Windows.Media.Imaging;
 
 using DevBMSStudio.Properties;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.ConditionalFormatting;
 using MahApps.Metro.Controls;
-using DevExpress.Mvvm.UI;
 
 namespace DevBMSStudio.Views
 {

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevBMSStudio.ViewModels;
 using DevBMSStudio.Common;
-using MahApps.Metro.Controls.Dialogs;
-using MaterialDesignThemes.Wpf;
 using System.Timers;
 
 namespace DevBMSStudio.Views

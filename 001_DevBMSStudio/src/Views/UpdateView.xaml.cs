@@ -51,6 +51,8 @@ namespace DevBMSStudio.Views
             try
             {
                 BLLCommon.mainProcess.StartInfo.FileName = updateExecuteFileName;
+                // Each start builds its arguments afresh, so a second start does not append again.
+                BLLCommon.mainProcess.StartInfo.Arguments = "";
 
                 if (BLLCommon.studioCtrl.LinkOn == true)
                 {

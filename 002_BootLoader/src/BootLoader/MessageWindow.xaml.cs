@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
+using Common = DevBMSStudio.Common.CSVFileHelper;
 
 namespace BootLoader
 {
