@@ -1,4 +1,4 @@
-using System.ComponentModel;
+using System.Windows;
 using BootLoader;
 using DevBMSStudio.Common;
 
@@ -6,8 +6,10 @@ namespace DevBMSStudio.Views
 {
     /// <summary>
     /// The updater's password dialog, telling which access level the accepted password gives.
+    /// It holds the dialog rather than deriving from it: WPF loads a XAML window only for its own
+    /// type's assembly, so a subclass here would fail in LoginDialog's InitializeComponent.
     /// </summary>
-    public class LoginWindow : LoginDialog
+    public class LoginWindow
     {
         public LoginType currentLoginType = LoginType.None;
         private readonly bool isAdmin;
@@ -17,13 +19,16 @@ namespace DevBMSStudio.Views
             this.isAdmin = isAdmin;
         }
 
-        protected override void OnClosing(CancelEventArgs e)
+        public Window Owner { get; set; }
+
+        public bool? ShowDialog()
         {
-            if (DialogResult == true)
+            bool? accepted = new LoginDialog { Owner = Owner }.ShowDialog();
+            if (accepted == true)
             {
                 currentLoginType = isAdmin ? LoginType.Admin : LoginType.User;
             }
-            base.OnClosing(e);
+            return accepted;
         }
     }
 }
