@@ -1,4 +1,4 @@
-using System.Windows;
+using System.ComponentModel;
 using BootLoader;
 using DevBMSStudio.Common;
 
@@ -6,10 +6,10 @@ namespace DevBMSStudio.Views
 {
     /// <summary>
     /// The updater's password dialog, telling which access level the accepted password gives.
-    /// It holds the dialog rather than deriving from it: WPF loads a XAML window only for its own
-    /// type's assembly, so a subclass here would fail in LoginDialog's InitializeComponent.
+    /// Compiled into UpdateBMS beside LoginDialog: WPF loads a XAML window's content only for a
+    /// type of the assembly that holds that XAML.
     /// </summary>
-    public class LoginWindow
+    public class LoginWindow : LoginDialog
     {
         public LoginType currentLoginType = LoginType.None;
         private readonly bool isAdmin;
@@ -19,16 +19,13 @@ namespace DevBMSStudio.Views
             this.isAdmin = isAdmin;
         }
 
-        public Window Owner { get; set; }
-
-        public bool? ShowDialog()
+        protected override void OnClosing(CancelEventArgs e)
         {
-            bool? accepted = new LoginDialog { Owner = Owner }.ShowDialog();
-            if (accepted == true)
+            if (DialogResult == true)
             {
                 currentLoginType = isAdmin ? LoginType.Admin : LoginType.User;
             }
-            return accepted;
+            base.OnClosing(e);
         }
     }
 }
