@@ -63,6 +63,12 @@ namespace DevBMSStudio.Tests
             Assert.Subset(Addresses(pia).ToHashSet(), new ushort[] { 0x1000, 0x1001, 0x1002, 0x1003, 0x1005, 0x1006, 0x100C, 0x100D }.ToHashSet());
             Assert.Contains((ushort)0x1301, Addresses(spa));
 
+            // The pre-charge state (linked to 0x1511) is shown on the control at 0x1515: its tick means closed.
+            Assert.Contains(pic.Rows.Cast<DataRow>(), r => r["datatype"].ToString() == "ControlStatusInfo" && r["linkAddress"].ToString() == "1511");
+            DataRow tiedControl = Read("SCA").Rows.Cast<DataRow>().Single(r => r["rtuAddress"].ToString() == "1515");
+            Assert.Equal("OnOff", tiedControl["attribute"]);
+            Assert.Equal("Pre-charge Relay Close", tiedControl["caption_en"]);
+
             // A history reply: count, time, then the PIA, PIB and PIC copies.
             Assert.Equal(12, Basic(basic, "HistoryPIADeviation"));
             Assert.Equal(12 + 2 * pia.Rows.Count, Basic(basic, "HistoryPIBDeviation"));

@@ -198,9 +198,9 @@ INSERT INTO [PIC] (ID, rtuAddress, caption_en, caption_zh, byteIndex, bitIndex, 
 INSERT INTO [SCA] (ID, rtuAddress, caption_en, caption_zh, unit, scale, byte, byteIndex, hasSign, inHistory, datatype, isDisplay, attribute, [Index]) VALUES
     (1, '150F', 'Charge MOSFET On', '充电MOS开启', '', '1', 2, 30, 0, 0, 'ControlInfo', 1, 'OnOff', 0),
     (2, '1510', 'Discharge MOSFET On', '放电MOS开启', '', '1', 2, 32, 0, 0, 'ControlInfo', 1, 'OnOff', 1),
-    (3, '1511', 'Pre-charge Relay Close', '预充继电器闭合', '', '1', 2, 34, 0, 0, 'ControlInfo', 1, 'OnOff', 2),
+    (3, '1511', 'Pre-charge Relay Open', '预充继电器断开', '', '1', 2, 34, 0, 0, 'ControlInfo', 1, 'OffOn', 2),
     (4, '1512', 'Heater On', '加热开启', '', '1', 2, 36, 0, 0, 'ControlInfo', 1, 'OnOff', 3),
-    (5, '1515', 'Pre-charge Relay Open', '预充继电器断开', '', '1', 2, 42, 0, 0, 'ControlInfo', 1, 'OffOn', 4),
+    (5, '1515', 'Pre-charge Relay Close', '预充继电器闭合', '', '1', 2, 42, 0, 0, 'ControlInfo', 1, 'OnOff', 4),
     (6, '1530', 'Box Voltage Calibration', '电池箱电压校准', 'V', '0.01', 2, 96, 0, 0, 'AdjustInfo', 1, 'Normal', 0),
     (7, '1531', 'Zero Current Calibration', '零点电流校准', 'A', '0.01', 2, 98, 1, 0, 'AdjustInfo', 1, 'Trigger', 1),
     (8, '1532', 'Current Calibration', '电流校准', 'A', '0.01', 2, 100, 1, 0, 'AdjustInfo', 1, 'Normal', 2);

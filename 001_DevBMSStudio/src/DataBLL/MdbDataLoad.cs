@@ -22,8 +22,6 @@ namespace DevBMSStudio.DataBLL
             try
             {
                 // Lists are cleared so a reload does not append to the old definitions.
-                // TeleMeterTempList, ModeDataList, IntParaList, BitParaList and PCSProtocolList
-                // are not cleared here, so they keep growing across reloads.
                 foreach (PackDataModel item in packItemsList)
                 {
                     item.PIADataList.Clear();
@@ -37,6 +35,11 @@ namespace DevBMSStudio.DataBLL
                     item.NormalStateList.Clear();
                     item.WarnStateList.Clear();
                     item.AdjustParaList.Clear();
+                    item.TeleMeterTempList.Clear();
+                    item.ModeDataList.Clear();
+                    item.IntParaList.Clear();
+                    item.BitParaList.Clear();
+                    item.PCSProtocolList.Clear();
                 }
                 AccessHelper.SetConnString(fileName);
                 // Order matters: SCA must load before PIC so that control-status states can find

@@ -623,12 +623,12 @@ namespace DevBMSStudio.ViewModels
             if (cellMaxIndex > 0)
             {
                 pack.MaxCellV = String.Format("{0:F3}", pack.TeleMeterCellList[cellMaxIndex - 1].VarValue);
-                pack.MaxCellVUnit = pack.MaxCellV + " mV";
+                pack.MaxCellVUnit = pack.MaxCellV + " V";
             }
             if (cellMinIndex > 0)
             {
                 pack.MinCellV = String.Format("{0:F3}", pack.TeleMeterCellList[cellMinIndex - 1].VarValue);
-                pack.MinCellVUnit = pack.MinCellV + " mV";
+                pack.MinCellVUnit = pack.MinCellV + " V";
             }
             // Example: a diff of 0.012 is shown as "12" after scaling by 1000.
             pack.DiffCellV = String.Format("{0:F0}", cellDiff * 1000);
@@ -684,7 +684,11 @@ namespace DevBMSStudio.ViewModels
             pack.WorkModeText = workModeText;
 
             //PIC告警区分开列出最高优先级的报警状态在其他报警Null之外的Listbox里
-            UpdateWarnOnStateData(pack);
+            // Marshalled to the UI thread: WarnStateOnList may be bound to the alarm list.
+            DispatcherAction?.Invoke(() =>
+            {
+                UpdateWarnOnStateData(pack);
+            });
 
             // Recording is marshalled to the UI thread because it adds rows to a DataTable that
             // may be bound to a grid.
@@ -890,7 +894,7 @@ namespace DevBMSStudio.ViewModels
                     DisposeSuccessDialog(false);
                 }
                 else//远程控制命令
-                    DisposeSuccessDialog(false);
+                    DisposeSuccessDialog(IsSendManyCommand, true);
             }
             else if (infoType == InfoType.HIA)
             {

@@ -413,9 +413,10 @@ namespace DevBMSStudio.ViewModels
             get { return currentSelectPack; }//返回环境下正在查看的Pack
             set
             {
-                SetProperty(ref currentSelectPack, value, () => CurrentSelectPack);
-                // Throws if set to null. PackID is also pushed to the shared device address.
-                BLLCommon.studioCtrl.CurrentDeviceAddress = value.PackID;
+                // The pack list writes null when the selected pack is removed: the first pack is
+                // selected again. PackID is also pushed to the shared device address.
+                SetProperty(ref currentSelectPack, value ?? PackDataModelList[0], () => CurrentSelectPack);
+                BLLCommon.studioCtrl.CurrentDeviceAddress = currentSelectPack.PackID;
             }
         }
 
@@ -1029,13 +1030,13 @@ namespace DevBMSStudio.ViewModels
                 strBuilder.Append(curRowChar);
                 
                 //创建文件标题行
-                for (int i = 0; i < Settings.Default.TotalPackNum; i++)
+                for (int i = 0; i < PackDataModelList.Count; i++)
                 {
                     // Headers are created only for packs selected in PacksFlag. Other packs append
                     // to files that have no header.
                     if ((Settings.Default.PacksFlag & (1 << i)) != 0)
                     {
-                        string fileName = string.Format($"{recordFN}_Pack_{i}.xls");
+                        string fileName = string.Format($"{recordFN}_Pack_{PackDataModelList[i].PackID}.xls");
                         File.WriteAllText(fileName, strBuilder.ToString(), Encoding.Default);
                     }
                 }

@@ -1,9 +1,11 @@
+using System.Collections;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using DevBMSStudio.Common;
 using DevBMSStudio.DataBLL;
+using DevBMSStudio.DataModels;
 using DevBMSStudio.Properties;
 using DevBMSStudio.ViewModels;
 using DevExpress.Xpf.Core;
@@ -27,20 +29,39 @@ namespace DevBMSStudio.Views
             vm.ScrollAction = name => vm.frd?.ScrollToEnd(name);
             vm.AlterOperateModeAction = ShowMonitor;
             vm.BoardModel = Settings.Default.BoardModel;
-
-            string strErr = MdbDataLoad.ProtocolFileLoadMain(BLLCommon.main_RtuDir, BLLCommon.studioCtrl, vm.PackDataModelList);
-            if (strErr != string.Empty)
-            {
-                DXMessageBox.Show(BLLCommon.main_RtuDir + "\r\n" + strErr, (string)Application.Current.Resources["CSPrompt"], MessageBoxButton.OK, MessageBoxImage.Error);
-            }
+            LoadProtocol();
 
             vm.PropertyChanged += ViewModel_PropertyChanged;
             vm.CurrentSelectPack = vm.PackDataModelList[0];
         }
 
+        /// <summary>
+        /// Loads the protocol file into every pack of the list.
+        /// </summary>
+        private void LoadProtocol()
+        {
+            string strErr = MdbDataLoad.ProtocolFileLoadMain(BLLCommon.main_RtuDir, BLLCommon.studioCtrl, vm.PackDataModelList);
+            if (strErr != string.Empty)
+            {
+                DXMessageBox.Show(BLLCommon.main_RtuDir + "\r\n" + strErr, (string)Application.Current.Resources["CSPrompt"], MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(DevMainViewModel.CurrentSelectPack) && vm.CurrentSelectPack != null)
+            if (e.PropertyName == nameof(DevMainViewModel.TotalPackNum))
+            {
+                // Added packs get their definitions. The selected pack's lists are refilled in
+                // place, which its pages do not see: refresh them, then rebind as on a selection.
+                LoadProtocol();
+                PackDataModel pack = vm.CurrentSelectPack;
+                foreach (IEnumerable list in new IEnumerable[] { pack.TeleMeterCellList, pack.TeleMeterOtherList, pack.TeleCtrlList, pack.IntParaList,
+                    pack.BitParaList, pack.AdjustParaList, pack.PCSProtocolList, pack.NormalStateList, pack.WarnStateList })
+                {
+                    CollectionViewSource.GetDefaultView(list).Refresh();
+                }
+            }
+            if ((e.PropertyName == nameof(DevMainViewModel.CurrentSelectPack) || e.PropertyName == nameof(DevMainViewModel.TotalPackNum)) && vm.CurrentSelectPack != null)
             {
                 ShowMonitor();
                 // ParaCellNum is a field, which a XAML path cannot reach: bind the box here.
