@@ -10,9 +10,9 @@ namespace DevBMSStudio.Tests
     {
         private static byte[] Hex(string text) => text.Split(' ').Select(b => Convert.ToByte(b, 16)).ToArray();
 
-        private static DigitVarModel Digit(string unit, decimal scale, int byteIndex, bool hasSign = false)
+        private static DigitVarModel Digit(string unit, decimal scale, int byteIndex, bool hasSign = false, int byteNum = 2)
         {
-            return new DigitVarModel { VarUnit = unit, VarScale = scale, VarByteNum = 2, VarByteIndex = byteIndex, HasSign = hasSign };
+            return new DigitVarModel { VarUnit = unit, VarScale = scale, VarByteNum = byteNum, VarByteIndex = byteIndex, HasSign = hasSign };
         }
 
         [Fact]
@@ -36,6 +36,16 @@ namespace DevBMSStudio.Tests
             Assert.Equal("-1.00", current.VarValueStr);
             // 77.0 ℉ from the device shown in ℃.
             Assert.Equal("25.0", temperature.VarValueStr);
+
+            // Three- and four-byte channels are read whole; a positive 32-bit current is no 16-bit complement.
+            var capacity = Digit("Ah", 1, 0, byteNum: 3);
+            var energy = Digit("Wh", 1, 0, byteNum: 4);
+            var wideCurrent = Digit("A", 1, 0, true, 4);
+            foreach (var digit in new[] { capacity, energy, wideCurrent })
+                digit.UpdateValue(reply.INFO);
+            Assert.Equal(0x14A0FF, capacity.VarValue);
+            Assert.Equal(0x14A0FF9C, energy.VarValue);
+            Assert.Equal(0x14A0FF9C, wideCurrent.VarValue);
         }
 
         [Fact]

@@ -153,14 +153,14 @@ namespace DevBMSStudio.DataModels
         /// <param name="rawValue">150-扣除设备有符号62</param>
         /// <param name="para">温度补偿参数</param>
         /// <returns>返回温度数值</returns>
-        public decimal ConvertFill(int rawValue, String para = null)
+        public decimal ConvertFill(long rawValue, String para = null)
         {
             decimal ret;
             
-            // Values from 0x8000 up are read as 16-bit two's complement only for current ("A") or
-            // non-absolute temperature units. Negative inputs from signed widths are below 0x8000
-            // and fall through unchanged.
-            if (rawValue >= 0x8000)
+            // Two-byte values from 0x8000 up are read as 16-bit two's complement only for current
+            // ("A") or non-absolute temperature units. Negative inputs from signed widths are below
+            // 0x8000, and wider values are whole, so both fall through unchanged.
+            if (rawValue >= 0x8000 && VarByteNum <= 2)
             {
 
                 // maybe negative number, check the varunit is temperature or current
@@ -177,12 +177,12 @@ namespace DevBMSStudio.DataModels
                 else
                 {
                     // Other units keep the unsigned reading, so 0x9000 stays 36864.
-                    ret = (int)rawValue;    // keep the original value, such as MODBUS type [unsigned short]
+                    ret = rawValue;    // keep the original value, such as MODBUS type [unsigned short]
                 }
             }
             else
             {
-                ret = (int)rawValue;
+                ret = rawValue;
             }
             // Scale is applied before the temperature conversion, so Temperature.Get receives the
             // scaled value, e.g. raw 250 with scale 0.1 gives 25.0.
@@ -432,7 +432,7 @@ namespace DevBMSStudio.DataModels
             }
             else if (VarByteNum == 3)
             {
-                return BitConverter.ToInt32(temp, 0);
+                return arrData[VarByteIndex] << 16 | arrData[VarByteIndex + 1] << 8 | arrData[VarByteIndex + 2];
             }
             else if (VarByteNum == 4)
             {

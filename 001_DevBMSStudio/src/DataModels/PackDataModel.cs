@@ -20,6 +20,7 @@ namespace DevBMSStudio.DataModels
         #region 属性申明
         //在线检查计时器
         public System.Threading.Timer CheckOnlineTimer = null;
+        private readonly object checkOnlineLock = new object();
        
         /// <summary>
         /// This counter is not used inside this class.
@@ -71,16 +72,27 @@ namespace DevBMSStudio.DataModels
                         // The callback runs on a thread-pool thread, not the UI thread. It marks
                         // the pack offline and not parallel, so every PropertyChanged it raises
                         // comes from that thread.
-                        CheckOnlineTimer = new System.Threading.Timer(s =>
+                        lock (checkOnlineLock)
                         {
-                            // The timer is disposed first, so a periodic tick cannot fire the
-                            // offline path again while the first one is still running.
-                            StopTimer();
+                            System.Threading.Timer timer = null;
+                            timer = CheckOnlineTimer = new System.Threading.Timer(s =>
+                            {
+                                lock (checkOnlineLock)
+                                {
+                                    // A reply that came after this tick has put a new watchdog in
+                                    // place, and the pack stays online.
+                                    if (CheckOnlineTimer != timer) return;
 
-                            IsOnline = false;
-                            IsParallel = false;
-                        },
-                        null, (int)time, (int)time); //开启定时器
+                                    // The timer is disposed first, so a periodic tick cannot fire
+                                    // the offline path again while the first one is still running.
+                                    StopTimer();
+
+                                    IsOnline = false;
+                                    IsParallel = false;
+                                }
+                            },
+                            null, (int)time, (int)time); //开启定时器
+                        }
                     }
                 }
                 else   //设为不在线
@@ -101,11 +113,13 @@ namespace DevBMSStudio.DataModels
         public void StopTimer()
         {
             // The timer is disposed and cleared so the next online write can create a fresh one.
-            // This check-then-dispose is not locked against the callback thread.
-            if (CheckOnlineTimer != null)
+            lock (checkOnlineLock)
             {
-                CheckOnlineTimer.Dispose();
-                CheckOnlineTimer = null;
+                if (CheckOnlineTimer != null)
+                {
+                    CheckOnlineTimer.Dispose();
+                    CheckOnlineTimer = null;
+                }
             }
         }
 
@@ -1266,8 +1280,7 @@ namespace DevBMSStudio.DataModels
         /// </summary>
         public ICommand SetCellNumCommand => new DelegateCommand<object>(obj =>
         {
-            // Same guard as reading. Unlike the other writes, this command is enabled without
-            // Login.
+            // Same guard as reading. Like the other writes, this command needs Login.
             if (ParaCellNum.RTUAddress == 0)
             {
                 return;
@@ -1276,7 +1289,7 @@ namespace DevBMSStudio.DataModels
             RTUDataFrame rtu = GetRTUFrameClass.SetSingleIntParamFrame(ParaCellNum);
 
             BLLCommon.CommandAction?.Invoke(new object[] { rtu }, true, rtu.Comment);
-        }, _ => IsOnline);
+        }, _ => IsOnline && BLLCommon.studioCtrl.Login);
 
         /// <summary>
         /// 读取装置时间

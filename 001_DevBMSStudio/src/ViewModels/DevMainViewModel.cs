@@ -119,7 +119,7 @@ namespace DevBMSStudio.ViewModels
                             });
                         }
                     }
-                    catch (Exception ex) { }
+                    catch (Exception ex) { Log4Helper.Debug(GetType(), $"并机数据解析异常!", ex); }
 
                 }
             }

@@ -360,9 +360,8 @@ namespace DevBMSStudio.ViewModels
         {
             byte i = 0;
             uint packFlag = Settings.Default.PacksFlag;
-            // An empty flag falls back to bit 1. This loop never ends if no bit below TotalPackNum
-            // is set.
-            packFlag = packFlag == 0 ? 2U : packFlag;
+            // A flag with no pack selected below TotalPackNum falls back to bit 0, pack 0's.
+            packFlag = PackDataModel.GetOnlineCnt(packFlag) == 0 ? 1U : packFlag;
             while (true)
             {
                 if (i > TotalPackNum - 1) i = 0;
@@ -383,11 +382,11 @@ namespace DevBMSStudio.ViewModels
         /// <returns></returns>
         public byte GetNextPackIndex(int curPackIndex)
         {
-            // Round-robins to the next selected pack, wrapping past TotalPackNum - 1 to 0. It does
-            // not return if no selected bit lies within range.
+            // Round-robins to the next selected pack, wrapping past TotalPackNum - 1 to 0. With no
+            // selected bit in range it falls back to pack 0.
             byte i = (byte)curPackIndex;
             uint packFlag = Settings.Default.PacksFlag;
-            packFlag = packFlag == 0 ? 2U : packFlag;
+            packFlag = PackDataModel.GetOnlineCnt(packFlag) == 0 ? 1U : packFlag;
             while (true)
             {
                 i++;
@@ -571,6 +570,12 @@ namespace DevBMSStudio.ViewModels
                         DXMessageBox.Show(tipContent, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         ShowPortWindow();
                     }
+                    catch (Exception ex)
+                    {
+                        // The saved port is gone or its settings are invalid: another one is chosen.
+                        DXMessageBox.Show(Application.Current.Resources["UIPortUnOpen"] + "\r\n" + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                        ShowPortWindow();
+                    }
                 }
             }
 
@@ -693,7 +698,7 @@ namespace DevBMSStudio.ViewModels
                     else
                     {
                         ParallelMonitor = false;
-                        for (int i = 0; i < TotalPackNum; i++)
+                        for (int i = 0; i < PackDataModelList.Count; i++)
                         {
                             // Leaving parallel mode selects pack 0 only. Each change goes through
                             // SetPacksFlag.
@@ -1011,8 +1016,8 @@ namespace DevBMSStudio.ViewModels
         {
             try
             {
-                Directory.CreateDirectory("RealTimeRecord");
-                string recordFN = string.Format($@"RealTimeRecord\{DateTime.Now:yyyyMMdd_HHmmss}");
+                Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "RealTimeRecord");
+                string recordFN = string.Format($@"{AppDomain.CurrentDomain.BaseDirectory}RealTimeRecord\{DateTime.Now:yyyyMMdd_HHmmss}");
                 // Includes seconds, so each record start writes its own set of files.
                 BLLCommon.studioCtrl.DigitRecordSyncFileName = recordFN;   //记录文件名格式，如果相同则会覆盖，文件名精确到时
 
@@ -1045,9 +1050,9 @@ namespace DevBMSStudio.ViewModels
             {
                 string tipContent = (string)Application.Current.Resources["CSCreateFailed"] + ex.Message;
                 DXMessageBox.Show(tipContent, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                // Recording is turned on only once the files are created.
+                return;
             }
-            // Recording is turned on even if creating the files failed. Appends will then try to
-            // write to those paths.
             BLLCommon.studioCtrl.DigitReocrding = true;
         }
 

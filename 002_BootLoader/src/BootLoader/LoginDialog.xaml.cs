@@ -35,10 +35,10 @@ namespace BootLoader
             }
             else if (e.Key == Key.Enter)
             {
-                // Input is lower-cased before the comparison, so letter case in the typed password
-                // is ignored.
+                // Input and the Password setting are lower-cased before the comparison, so letter
+                // case in the typed password is ignored.
                 string password = this.passwordBox.Password.ToLower();
-                if (password == "000000")
+                if (password == UpdateBMS.Properties.Settings.Default.Password.ToLower())
                 {
                     // Setting DialogResult closes the dialog and ShowDialog returns true; closing
                     // with Escape leaves it unset, so ShowDialog returns false.
@@ -51,10 +51,8 @@ namespace BootLoader
             }
             else if (promptTexBlcok.Visibility == Visibility.Visible)
             {
-                // After a failed attempt, any other key hides the error and empties the box, so
-                // the next attempt starts fresh.
+                // After a failed attempt, which empties the box, any other key hides the error.
                 promptTexBlcok.Visibility = Visibility.Collapsed;
-                passwordBox.Password = "";
             }
         }
 
@@ -63,6 +61,7 @@ namespace BootLoader
 
             promptTexBlcok.Text = (string)Application.Current.Resources["CSPasswordErrorTips"];
             promptTexBlcok.Visibility = Visibility.Visible;
+            passwordBox.Password = "";
             passwordBox.Focus();
         }
     }
