@@ -26,7 +26,7 @@ namespace DevBMSStudio.Common
         /// </summary>
         public static RTUDataFrame ReqManuFactureFrame(byte addr)
         {
-            var rtuFrame = new RTUDataFrame(addr, 0x04, 0x1700, 0x0033);
+            var rtuFrame = new RTUDataFrame(addr, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.VIARTUAddr, 0x0033);
             rtuFrame.Comment = Application.Current.Resources["CSAcquire"] + " " + Application.Current.Resources["CSDeviceManInfor"];
             return rtuFrame;
         }
@@ -37,14 +37,14 @@ namespace DevBMSStudio.Common
         /// </summary>
         public static RTUDataFrame ReqPackInfoAFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurCommPackIndex, 0x04, 0x1000, (ushort)BLLCommon.studioCtrl.PIARTUNum);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurCommPackIndex, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.PIARTUAddr, (ushort)BLLCommon.studioCtrl.PIARTUNum);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " PIA(Pack#{0})", BLLCommon.studioCtrl.CurCommPackIndex);
             return rtuFrame;
         }
 
         public static RTUDataFrame ReqPackInfoBFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurCommPackIndex, 0x04, 0x1100, (ushort)BLLCommon.studioCtrl.PIBRTUNum);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurCommPackIndex, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.PIBRTUAddr, (ushort)BLLCommon.studioCtrl.PIBRTUNum);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " PIB(Pack#{0})", BLLCommon.studioCtrl.CurCommPackIndex);
             return rtuFrame;
         }
@@ -54,7 +54,7 @@ namespace DevBMSStudio.Common
         /// </summary>
         public static RTUDataFrame ReqPackInfoCFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurCommPackIndex, 0x01, 0x1200, (ushort)BLLCommon.studioCtrl.PICRTUNum);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurCommPackIndex, RTUCommandClass.ReadCoilStatus, RTUStartAddr.PICRTUAddr, (ushort)BLLCommon.studioCtrl.PICRTUNum);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " PIC(Pack#{0})", BLLCommon.studioCtrl.CurCommPackIndex);
             return rtuFrame;
         }
@@ -85,7 +85,7 @@ namespace DevBMSStudio.Common
                 ctrlTypeStr = "";
             }
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, ctrlVar.RTUAddress, 0x0001, sendData);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, ctrlVar.RTUAddress, 0x0001, sendData);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSExecute"] + " Pack#{0}【{1}】{2}"+ Application.Current.Resources["CSCommand"] + "(Address:0x{3:X2})", BLLCommon.studioCtrl.CurrentDeviceAddress, ctrlVar.CtrlName, ctrlTypeStr, ctrlVar.RTUAddress);
             return rtuFrame;
         }
@@ -96,7 +96,7 @@ namespace DevBMSStudio.Common
         /// </summary>
         public static RTUDataFrame ReqHIAFrame(ReqHistoryType _type)
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, 0x1600, _type == ReqHistoryType.First ? CTRLPARAONOFF : CTRLPARAOFFON);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.HIARTUAddr, _type == ReqHistoryType.First ? CTRLPARAONOFF : CTRLPARAOFFON);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " " + (_type == ReqHistoryType.First ? Application.Current.Resources["CSFirst"] as string : Application.Current.Resources["CSNext"]) + Application.Current.Resources["CSHistoricalAlarms"] + "(Pack#{0})", BLLCommon.studioCtrl.CurrentDeviceAddress);
 
             return rtuFrame;
@@ -104,14 +104,14 @@ namespace DevBMSStudio.Common
 
         public static RTUDataFrame ReqIntParameterFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, 0x1300, (ushort)BLLCommon.studioCtrl.SPARTUNum);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.SPARTUAddr, (ushort)BLLCommon.studioCtrl.SPARTUNum);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " " + Application.Current.Resources["CSAll"] + "Int " + Application.Current.Resources["CSParameters"] + "(Pack#{0})", BLLCommon.studioCtrl.CurrentDeviceAddress);
             return rtuFrame;
         }
 
         public static RTUDataFrame ReqBitParameterFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x01, 0x1400, (ushort)BLLCommon.studioCtrl.SFARTUNum);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadCoilStatus, RTUStartAddr.SFARTUAddr, (ushort)BLLCommon.studioCtrl.SFARTUNum);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " " + Application.Current.Resources["CSAll"] + Application.Current.Resources["CSFunctionSwitch"] + Application.Current.Resources["CSParameters"] + "(Pack#{0})", BLLCommon.studioCtrl.CurrentDeviceAddress);
             return rtuFrame;
         }
@@ -121,21 +121,21 @@ namespace DevBMSStudio.Common
             // ConvertBack receives the temperature type so that temperature values are encoded in
             // the unit the device expects.
             var sendData = new SendParaInfo() { ByteNum = intPara.VarByteNum, Value = intPara.ConvertBack(BLLCommon.studioCtrl.CP_ParaTmprType) };
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, intPara.RTUAddress, 0x0001, sendData);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, intPara.RTUAddress, 0x0001, sendData);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSSet"] + " Pack#{0}" + Application.Current.Resources["CSParameters"] + "【{1}】:{2}", BLLCommon.studioCtrl.CurrentDeviceAddress, intPara.VarName, intPara.VarValue);
             return rtuFrame;
         }
 
         public static RTUDataFrame ReqSingleIntParamFrame(ParaIntVarModel intPara)
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, intPara.RTUAddress, 0x0001);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, intPara.RTUAddress, 0x0001);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " Pack#{0}" + Application.Current.Resources["CSParameters"] + "【{1}】", BLLCommon.studioCtrl.CurrentDeviceAddress, intPara.VarName);
             return rtuFrame;
         }
 
         public static RTUDataFrame ReqSingleBitParamFrame(ParaBitVarModel srcPara)
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x01, srcPara.RTUAddress, 0x0001);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadCoilStatus, srcPara.RTUAddress, 0x0001);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " Pack#{0}" + Application.Current.Resources["CSFunctionSwitch"] + "【{1}】", BLLCommon.studioCtrl.CurrentDeviceAddress, srcPara.VarName);
             return rtuFrame;
         }
@@ -146,10 +146,9 @@ namespace DevBMSStudio.Common
         /// </summary>
         public static RTUDataFrame SetSingleBitParamFrame(ParaBitVarModel srcPara)
         {
-            // A value of 0 writes coil 1 and anything else writes 0. This mapping lines up with
-            // FunSwitchStatus, where ON is 0.
-            var sendData = new SendParaInfo() { ByteNum = 1, Value = (int)srcPara.VarValue == 0 ? 1 : 0 };
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x0F, srcPara.RTUAddress, 0x0001, sendData);
+            // ON writes coil 1 and OFF writes 0.
+            var sendData = new SendParaInfo() { ByteNum = 1, Value = srcPara.VarValue == FunSwitchStatus.ON ? 1 : 0 };
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteCoilStatus, srcPara.RTUAddress, 0x0001, sendData);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSSet"] + " Pack#{0}" + Application.Current.Resources["CSFunctionSwitch"] + "【{1}】{2}", BLLCommon.studioCtrl.CurrentDeviceAddress, srcPara.VarName, srcPara.VarValue);
             return rtuFrame;
         }
@@ -168,7 +167,7 @@ namespace DevBMSStudio.Common
                 // Every value is packed as two bytes, whatever the parameter's own VarByteNum.
                 sendDatas.Add(new SendParaInfo() { ByteNum = 2, Value = spaList[i].ConvertBack(BLLCommon.studioCtrl.CP_ParaTmprType) });
             }
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, spaList.Min(d => d.RTUAddress), (ushort)spaList.Count, sendDatas.ToArray());
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, spaList.Min(d => d.RTUAddress), (ushort)spaList.Count, sendDatas.ToArray());
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSSet"] + " " + Application.Current.Resources["CSAll"] + Application.Current.Resources["CSParameters"] + "(Pack#{0})", BLLCommon.studioCtrl.CurrentDeviceAddress);
             return rtuFrame;
         }
@@ -186,17 +185,17 @@ namespace DevBMSStudio.Common
             }
 
 
-            foreach (var dfa in sfaList)
+            foreach (var sfa in sfaList)
             {
                 // Clears the bit first, so a duplicate entry for the same bit ends with the last
                 // entry's value.
-                sendDatas[dfa.ByteIndex].Value &= ~(0x01 << dfa.BitIndex);
-                // Uses the same inversion as the single-switch write: VarValue 0 sets the bit.
-                sendDatas[dfa.ByteIndex].Value |= ((int)dfa.VarValue == 0 ? 1 : 0) << dfa.BitIndex;
+                sendDatas[sfa.ByteIndex].Value &= ~(0x01 << sfa.BitIndex);
+                // Uses the same mapping as the single-switch write: ON sets the bit.
+                sendDatas[sfa.ByteIndex].Value |= (sfa.VarValue == FunSwitchStatus.ON ? 1 : 0) << sfa.BitIndex;
             }
             // The coil count is the number of entries and the start is the lowest address. The
             // entries must cover a contiguous run of coils. An empty list makes Max/Min throw.
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x0F, sfaList.Min(d => d.RTUAddress), (ushort)sfaList.Count, sendDatas.ToArray());
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteCoilStatus, sfaList.Min(d => d.RTUAddress), (ushort)sfaList.Count, sendDatas.ToArray());
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSSet"] + " " + Application.Current.Resources["CSAll"] + "Bit" + Application.Current.Resources["CSParameters"] + "(Pack#{0})", BLLCommon.studioCtrl.CurrentDeviceAddress);
             return rtuFrame;
         }
@@ -225,7 +224,7 @@ namespace DevBMSStudio.Common
                     sendData[i].Value = 0;
             }
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, 0x170A, 0xA, sendData);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, 0x170A, 0xA, sendData);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSSet"] + " Pack#{0}" + Application.Current.Resources["CSPartModel"] + "【{1}】", BLLCommon.studioCtrl.CurrentDeviceAddress, modualName);
             return rtuFrame;
         }
@@ -235,7 +234,7 @@ namespace DevBMSStudio.Common
         /// </summary>
         public static RTUDataFrame ReqDeviceNamesFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, 0x170A, 0xA);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, 0x170A, 0xA);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSAcquire"] + " Pack#{0}" + Application.Current.Resources["CSPartModel"], BLLCommon.studioCtrl.CurrentDeviceAddress);
             return rtuFrame;
         }
@@ -248,7 +247,7 @@ namespace DevBMSStudio.Common
         public static RTUDataFrame ReqReadBoardTimeFrame()
         {
             // Four registers hold the clock layout that ReqSetBoardTimeFrame writes.
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, 0x1500, 0x0004);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.SCARTUAddr, 0x0004);
             rtuFrame.Comment = Application.Current.Resources["CSAcquire"] + " " + Application.Current.Resources["UIRemoteTime"];
             return rtuFrame;
         }
@@ -284,7 +283,7 @@ namespace DevBMSStudio.Common
             sendDatas[6].Value = 0xFF;
             sendDatas[6].ByteNum = 1;
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, 0x1500, 0x0004, sendDatas);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, RTUStartAddr.SCARTUAddr, 0x0004, sendDatas);
             rtuFrame.Comment = Application.Current.Resources["CSSet"] + " " + Application.Current.Resources["UIRemoteTime"];
             return rtuFrame;
         }
@@ -307,7 +306,7 @@ namespace DevBMSStudio.Common
                 // This call has no temperature type argument, unlike the parameter writes.
                 sendData.Value = setVar.ConvertBack();
             }
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, setVar.RTUAddress, 0x0001, sendData);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, setVar.RTUAddress, 0x0001, sendData);
             rtuFrame.Comment = string.Format(Application.Current.Resources["CSExecute"] + " 【{0}】" + Application.Current.Resources["UIAdjustment"] + "{1:F3}{2}", setVar.VarName, setVar.VarValue, setVar.VarUnit);
             return rtuFrame;
         }
@@ -360,7 +359,7 @@ namespace DevBMSStudio.Common
             sendDatas[14].ByteNum = 2;
             sendDatas[14].isLittleEdian = true;
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, 0x1504, 0x0009, sendDatas);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, 0x1504, 0x0009, sendDatas);
             // Operator precedence means an interval of 0 logs only CSStop, and any other interval
             // logs CSStart followed by CSTimingRecord.
             rtuFrame.Comment = string.Format(interval == 0 ? (string)Application.Current.Resources["CSStop"] : (string)Application.Current.Resources["CSStart"] + (string)Application.Current.Resources["CSTimingRecord"]);
@@ -389,7 +388,7 @@ namespace DevBMSStudio.Common
                     sendData[i].Value = 0;
             }
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, beginningAddr, 0x000F, sendData);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, beginningAddr, 0x000F, sendData);
             rtuFrame.Comment = Application.Current.Resources["CSSet"] + comment;
             return rtuFrame;
         }
@@ -401,14 +400,14 @@ namespace DevBMSStudio.Common
         public static RTUDataFrame GetRTUS_NFrame(ushort beginningAddr, string comment)
         {
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, beginningAddr, 0x000F);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, beginningAddr, 0x000F);
             rtuFrame.Comment = Application.Current.Resources["CSAcquire"] + comment;
             return rtuFrame;
         }
 
         public static RTUDataFrame ReqPCSControlFrame()
         {
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x04, 0x1800, 0x0023);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.ReadHoldingCommand, RTUStartAddr.PCTRTUAddr, 0x0023);
             rtuFrame.Comment = Application.Current.Resources["CSAcquire"] + " PCS-Control-Info";
             return rtuFrame;
         }
@@ -421,7 +420,7 @@ namespace DevBMSStudio.Common
         {
             var sendData = new SendParaInfo() { ByteNum = 2, Value = protocolIndex };
 
-            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, 0x10, 0x1800, 0x01, sendData);
+            var rtuFrame = new RTUDataFrame(BLLCommon.studioCtrl.CurrentDeviceAddress, RTUCommandClass.WriteHoldingCommand, RTUStartAddr.PCTRTUAddr, 0x01, sendData);
             rtuFrame.Comment = Application.Current.Resources["CSSet"] + " PCS-Protocol";
             return rtuFrame;
         }

@@ -925,12 +925,12 @@ namespace DevBMSStudio.DataModels
             // Each register must exist in PIADataList. Find returns null for a missing address,
             // and reading VarValueStr on null throws. SOH and SOC take the plain string, while the
             // others take the string with its unit.
-            SOH = PIADataList.Find(d => d.RTUAddress == 0x1006).VarValueStr;
-            SOC = PIADataList.Find(d => d.RTUAddress == 0x1005).VarValueStr;
-            TotalV = PIADataList.Find(d => d.RTUAddress == 0x1000).VarValueStrUnit;
-            TotalCur = PIADataList.Find(d => d.RTUAddress == 0x1001).VarValueStrUnit;
-            TotalCap = PIADataList.Find(d => d.RTUAddress == 0x1003).VarValueStrUnit;
-            RemainCap = PIADataList.Find(d => d.RTUAddress == 0x1002).VarValueStrUnit;
+            SOH = PIADataList.Find(d => d.RTUAddress == MainRTUAddress.SOH_Addr).VarValueStr;
+            SOC = PIADataList.Find(d => d.RTUAddress == MainRTUAddress.SOC_Addr).VarValueStr;
+            TotalV = PIADataList.Find(d => d.RTUAddress == MainRTUAddress.TotalV_Addr).VarValueStrUnit;
+            TotalCur = PIADataList.Find(d => d.RTUAddress == MainRTUAddress.TotalCurrent_Addr).VarValueStrUnit;
+            TotalCap = PIADataList.Find(d => d.RTUAddress == MainRTUAddress.TotalCapacity).VarValueStrUnit;
+            RemainCap = PIADataList.Find(d => d.RTUAddress == MainRTUAddress.RemainCapa_Addr).VarValueStrUnit;
         }
 
         #region CommandBinding

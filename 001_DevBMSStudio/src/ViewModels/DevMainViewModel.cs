@@ -55,7 +55,7 @@ namespace DevBMSStudio.ViewModels
 
                     //缓冲区可能之前有数据，先清空输入缓冲区
                     mainSerialPort.DiscardInBuffer();
-                    Array.Clear(ReadPortBytes, 0, 4096);
+                    Array.Clear(ReadPortBytes, 0, ReadPortBytes.Length);
                     commRecvertimes = Util.QuerySystemTime();
                     msgLen = 0;
                     while (true)
@@ -159,14 +159,14 @@ namespace DevBMSStudio.ViewModels
 
                 // Response headers 1..3 match on function code and byte count. Example:
                 // Parallel_PIA_AskNum = 40 registers gives a byte count of 80 after function 0x04.
-                if (parallelData[i + 1] == 0x04 && parallelData[i + 2] == Settings.Default.Parallel_PIA_AskNum * 2) //奇数查询和头帧相等
+                if (parallelData[i + 1] == RTUCommandClass.ReadHoldingCommand && parallelData[i + 2] == Settings.Default.Parallel_PIA_AskNum * 2) //奇数查询和头帧相等
                 {
                     startIndex = i;
                     infoTypeNum = 1;
                     break;
                 }
 
-                if (parallelData[i + 1] == 0x04 && parallelData[i + 2] == Settings.Default.Parallel_PIB_AskNum * 2)
+                if (parallelData[i + 1] == RTUCommandClass.ReadHoldingCommand && parallelData[i + 2] == Settings.Default.Parallel_PIB_AskNum * 2)
                 {
                     startIndex = i;
                     infoTypeNum = 2;
@@ -175,7 +175,7 @@ namespace DevBMSStudio.ViewModels
 
                 // For function 0x01 the count is in bits, so the byte count is AskNum / 8 and uses
                 // integer division. Example: 64 coils gives 8 bytes.
-                if (parallelData[i + 1] == 0x01 && parallelData[i + 2] == Settings.Default.Parallel_PIC_AskNum / 8)
+                if (parallelData[i + 1] == RTUCommandClass.ReadCoilStatus && parallelData[i + 2] == Settings.Default.Parallel_PIC_AskNum / 8)
                 {
                     startIndex = i;
                     infoTypeNum = 3;
@@ -185,21 +185,21 @@ namespace DevBMSStudio.ViewModels
                 // Request headers 4..6 match on function code, the address high byte, the low
                 // address byte 0x00, the count high byte 0x00, and the count low byte. They are 8
                 // bytes long and are skipped, not decoded.
-                if (parallelData[i + 1] == 0x04 && parallelData[i + 2] == 0x10 && parallelData[i + 3] == 0x00 && parallelData[i + 4] == 0x00 && parallelData[i + 5] == Settings.Default.Parallel_PIA_AskNum) //第一个是功能码，后面是低位查询地址和询问数量
+                if (parallelData[i + 1] == RTUCommandClass.ReadHoldingCommand && parallelData[i + 2] == 0x10 && parallelData[i + 3] == 0x00 && parallelData[i + 4] == 0x00 && parallelData[i + 5] == Settings.Default.Parallel_PIA_AskNum) //第一个是功能码，后面是低位查询地址和询问数量
                 {
                     startIndex = i;
                     infoTypeNum = 4;
                     break;
                 }
 
-                if (parallelData[i + 1] == 0x04 && parallelData[i + 2] == 0x11 && parallelData[i + 3] == 0x00 && parallelData[i + 4] == 0x00 && parallelData[i + 5] == Settings.Default.Parallel_PIB_AskNum)
+                if (parallelData[i + 1] == RTUCommandClass.ReadHoldingCommand && parallelData[i + 2] == 0x11 && parallelData[i + 3] == 0x00 && parallelData[i + 4] == 0x00 && parallelData[i + 5] == Settings.Default.Parallel_PIB_AskNum)
                 {
                     startIndex = i;
                     infoTypeNum = 5;
                     break;
                 }
 
-                if (parallelData[i + 1] == 0x01 && parallelData[i + 2] == 0x12 && parallelData[i + 3] == 0x00 && parallelData[i + 4] == 0x00 && parallelData[i + 5] == Settings.Default.Parallel_PIC_AskNum)
+                if (parallelData[i + 1] == RTUCommandClass.ReadCoilStatus && parallelData[i + 2] == 0x12 && parallelData[i + 3] == 0x00 && parallelData[i + 4] == 0x00 && parallelData[i + 5] == Settings.Default.Parallel_PIC_AskNum)
                 {
                     startIndex = i;
                     infoTypeNum = 6;
@@ -718,7 +718,7 @@ namespace DevBMSStudio.ViewModels
                 // The manufacturer block is parsed at fixed offsets: name 20 bytes, module 20,
                 // software version 2, protocol SN 30, pack SN 30. Each offset advances by the size
                 // of the field before it.
-                if (request.BeginningAddress == 5888)  //5888（1700H）
+                if (request.BeginningAddress == RTUStartAddr.VIARTUAddr)
                 {
                     // 协议制造商信息
                     int ackStrStartIndex = 0;
@@ -775,7 +775,7 @@ namespace DevBMSStudio.ViewModels
                 }
                 else if (request.BeginningAddress == 5898)
                 {
-                    if (request.RtuCommand == 0x04)
+                    if (request.RtuCommand == RTUCommandClass.ReadHoldingCommand)
                         pack.ParaModualName = response.GetStringData(0, 20).Trim();
                     else
                         pack.IsReadedManufac = false;
@@ -789,7 +789,7 @@ namespace DevBMSStudio.ViewModels
                 }
                 else if (request.BeginningAddress == 5909)
                 {
-                    if (request.RtuCommand == 0x04)
+                    if (request.RtuCommand == RTUCommandClass.ReadHoldingCommand)
                         pack.RemoteProtocolSN = response.GetStringData(0, 30).Trim();
                     else
                         pack.IsReadedManufac = false;
@@ -797,7 +797,7 @@ namespace DevBMSStudio.ViewModels
                 }
                 else if (request.BeginningAddress == 5924)
                 {
-                    if (request.RtuCommand == 0x04)
+                    if (request.RtuCommand == RTUCommandClass.ReadHoldingCommand)
                         pack.RemoteProtocolPackSN = response.GetStringData(0, 30);
                     else
                         pack.IsReadedManufac = false;
@@ -818,7 +818,7 @@ namespace DevBMSStudio.ViewModels
             }
             else if (infoType == InfoType.SPA)
             {
-                if (request.RtuCommand == 0x04)
+                if (request.RtuCommand == RTUCommandClass.ReadHoldingCommand)
                 {
                     if (request.AskNumber == 0x01)
                     {
@@ -854,7 +854,7 @@ namespace DevBMSStudio.ViewModels
             }
             else if (infoType == InfoType.SFA)
             {
-                if (request.RtuCommand == 0x01)
+                if (request.RtuCommand == RTUCommandClass.ReadCoilStatus)
                 {
                     if (request.AskNumber == 0x01)
                     {
@@ -887,9 +887,9 @@ namespace DevBMSStudio.ViewModels
             }
             else if (infoType == InfoType.SCA)
             {
-                if (request.BeginningAddress == 5376)
+                if (request.BeginningAddress == RTUStartAddr.SCARTUAddr)
                 {
-                    if (request.RtuCommand == 0x04)
+                    if (request.RtuCommand == RTUCommandClass.ReadHoldingCommand)
                         pack.BoardDateTime = response.GetDateTime(0, 8);
                     DisposeSuccessDialog(false);
                 }
@@ -1017,7 +1017,7 @@ namespace DevBMSStudio.ViewModels
             }
             else if (infoType == InfoType.PCT)
             {
-                if (request.RtuCommand == 0x04)
+                if (request.RtuCommand == RTUCommandClass.ReadHoldingCommand)
                 {
                     int ackStartIndex = 0;
                     pack.PCSProtocolIndex = response.GetIntData(ackStartIndex, 2);

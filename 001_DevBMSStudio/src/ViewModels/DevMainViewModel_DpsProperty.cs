@@ -959,9 +959,9 @@ namespace DevBMSStudio.ViewModels
                             dr["ID"] = (count++).ToString();
                             dr["rtuAddress"] = sfaItem.RTUAddress.ToString("X");
                             dr["caption"] = sfaItem.VarName;
-                            // Switch values are written inverted: 0 as 1 and anything else as 0.
-                            // LoadParamValueFile must read them with the same mapping.
-                            dr["value"] = ((int)sfaItem.VarValue == 0 ? 1 : 0).ToString();
+                            // ON is written as 1 and OFF as 0. LoadParamValueFile must read them
+                            // with the same mapping.
+                            dr["value"] = (sfaItem.VarValue == FunSwitchStatus.ON ? 1 : 0).ToString();
                             dr["unit"] = "-";
                             dr["type"] = "SFA";
                             paraValueTable.Rows.Add(dr);

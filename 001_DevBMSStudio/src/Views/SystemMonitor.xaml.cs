@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DevBMSStudio.ViewModels;
 using DevBMSStudio.Common;
+using DevBMSStudio.DataBLL;
 using System.Timers;
 
 namespace DevBMSStudio.Views
@@ -46,17 +47,17 @@ namespace DevBMSStudio.Views
             MainGrid.DataContext = DevMainViewModel.GetInstance().CurrentSelectPack;
             // One binding object feeds both the gauge and the text, so the two always show the
             // same state-of-charge value.
-            var bindSOC = DevMainViewModel.GetInstance().GetMonitorBinding(0x1005);
+            var bindSOC = DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.SOC_Addr);
             SoCGauge.SetBinding(LiveCharts.Wpf.Gauge.ValueProperty, bindSOC);
             txtSoC.SetBinding(TextBlock.TextProperty, bindSOC);
 
-            txtTotalV.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x1000));
-            txtTotalA.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x1001));
-            txtPower.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x1006));
-            txtTotalCapa.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x1003));
-            txtRemainCapacity.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x1002));
-            txtMaxCellT.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x100C));
-            txtMinCellT.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(0x100D));
+            txtTotalV.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.TotalV_Addr));
+            txtTotalA.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.TotalCurrent_Addr));
+            txtSOH.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.SOH_Addr));
+            txtTotalCapa.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.TotalCapacity));
+            txtRemainCapacity.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.RemainCapa_Addr));
+            txtMaxCellT.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.MaxCellTemp_Addr));
+            txtMinCellT.SetBinding(TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding(MainRTUAddress.MinCellTemp_Addr));
 
             // The check on IsLoaded stops a second request, since UserControl_Loaded makes this
             // same request when the view first appears.
