@@ -299,7 +299,7 @@ namespace DevBMSStudio.Common
             sendData.ByteNum = 2;
             if (setVar.CtrlType != "Normal")
             {
-                sendData.Value = (ushort)CTRLPARAONOFF;
+                sendData.Value = CTRLPARAONOFF;
             }
             else
             {

@@ -427,7 +427,7 @@ namespace DevBMSStudio.DataModels
                 }
                 else
                 {
-                    return (byte)temp[0];
+                    return temp[0];
                 }
             }
             else if (VarByteNum == 3)

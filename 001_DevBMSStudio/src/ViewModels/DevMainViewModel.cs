@@ -235,13 +235,13 @@ namespace DevBMSStudio.ViewModels
                     // Echoed requests are passed through RTUFormat, which is likely to throw on a
                     // malformed frame so the catch below can resync. Their result is not used, and
                     // the scan continues after the 8 bytes.
-                    RTUDataFrame frame = RTUDataFrame.RTUFormat(parallelData.Skip(startIndex).Take(8).ToArray(), true);
+                    RTUDataFrame.RTUFormat(parallelData.Skip(startIndex).Take(8).ToArray(), true);
                     startIndex = startIndex + 8;
                     return FindDataHeadFrame(parallelData, ref startIndex, ref infoTypeNum);
                 }
 
             }
-            catch (Exception ex)      //接收正确首帧，但是接收数据有问题  
+            catch (Exception)      //接收正确首帧，但是接收数据有问题  
             {
                 // Advancing by one byte resyncs after a header that matched but whose frame failed
                 // RTUFormat. Each failure costs one recursion level.
@@ -424,7 +424,7 @@ namespace DevBMSStudio.ViewModels
 
                 e.Result = new CommResult(reqFrame, recievedata, "");
             }
-            catch (TimeoutException timeEx)
+            catch (TimeoutException)
             {
                 // A null reply with an empty ErrMsg is how the completion handler tells a timeout
                 // apart from a port error, which carries a message.
@@ -669,8 +669,7 @@ namespace DevBMSStudio.ViewModels
             }
 
             //2019/2/26 报警量显示模式
-            var undefinedStr = (string)Application.Current.Resources["CSUndefined"];
-            string workModeText = undefinedStr;
+            string workModeText = (string)Application.Current.Resources["CSUndefined"];
             // The first true mode flag in list order wins. If none is set, the text falls back to
             // the undefined resource.
             foreach (var modeVar in pack.ModeDataList)//工作状态
@@ -1065,7 +1064,7 @@ namespace DevBMSStudio.ViewModels
             }
             if (operationPromptDialog != null)
             {
-                operationPromptDialog.ResultText = $"{(string)Application.Current.Resources["UIRead"]}{(string)Application.Current.Resources["CSCompleted"]}({(string)Application.Current.Resources["CSNo"]}{(string)Application.Current.Resources["CSRecord"]})";
+                operationPromptDialog.ResultText = $"{Application.Current.Resources["UIRead"]}{Application.Current.Resources["CSCompleted"]}({Application.Current.Resources["CSNo"]}{Application.Current.Resources["CSRecord"]})";
             }
         }
 
@@ -1199,7 +1198,7 @@ namespace DevBMSStudio.ViewModels
 
             if (operationPromptDialog != null)
             {
-                operationPromptDialog.ResultText = string.Format($"{(string)Application.Current.Resources["CSFailure"]}" + "({0})", errMsg);
+                operationPromptDialog.ResultText = string.Format($"{Application.Current.Resources["CSFailure"]}" + "({0})", errMsg);
                 operationPromptDialog.Activate();
             }
         }
@@ -1341,7 +1340,7 @@ namespace DevBMSStudio.ViewModels
                                 streamWriter.WriteLine(commRecord.ResponseText);
                                 streamWriter.WriteLine();
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
 
                             }

@@ -149,8 +149,7 @@ namespace DevBMSStudio.ViewModels
         {
             if (e.PropertyName == "IsParallel")
             {
-                var pack = sender as PackDataModel;
-                if (pack != null)
+                if (sender is PackDataModel)
                 {
                     SetPacksFlag();
                 }
@@ -481,7 +480,7 @@ namespace DevBMSStudio.ViewModels
                     progressDialog.StepValue = 0;
                     progressDialog.StepMax = frames.Length;
                     progressDialog.userCancelEvent += On_UserCancelEvent;
-                    var showDialog = progressDialog.ShowDialog();
+                    progressDialog.ShowDialog();
                     progressDialog = null;
                 }
                 else
@@ -646,7 +645,7 @@ namespace DevBMSStudio.ViewModels
             // modeless one so the UI thread keeps running.
             if (!retry)
             {
-                var dialogResult = progressDialog.ShowDialog();
+                progressDialog.ShowDialog();
                 progressDialog = null;
             }
             else
@@ -894,7 +893,6 @@ namespace DevBMSStudio.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            string tipContent = $"{Application.Current.Resources["UIOpenParameter"]}{Application.Current.Resources["CSFailure"]}";
                             DXMessageBox.Show($"{dlg.FileName}\n\n{ex.Message}\n\n{Application.Current.Resources["CSLoadFailed2"]}", $"{Application.Current.Resources["UIOpenParameter"]}{Application.Current.Resources["CSFailure"]}", MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                     }
@@ -1178,7 +1176,7 @@ namespace DevBMSStudio.ViewModels
                 progressDialog.StepValue = 0;
                 progressDialog.StepMax = BLLCommon.studioCtrl.UploadingRangeNum;
                 progressDialog.userCancelEvent += On_ReqHistoryWarnUserCancelEvent;
-                var dialogResult = progressDialog.ShowDialog();
+                progressDialog.ShowDialog();
                 progressDialog = null;
             }
             else if (historyType == RequestHistoryWarnType.All)
@@ -1193,7 +1191,7 @@ namespace DevBMSStudio.ViewModels
                 progressDialog.StepValue = 0;
                 progressDialog.StepMax = 1;
                 progressDialog.userCancelEvent += On_ReqHistoryWarnUserCancelEvent;
-                var dialogResult = progressDialog.ShowDialog();
+                progressDialog.ShowDialog();
                 progressDialog = null;
             }
             else
@@ -1216,8 +1214,7 @@ namespace DevBMSStudio.ViewModels
                 Action showAction = () =>
                 {
                     HistoryRangeWindow rangeWindow = new HistoryRangeWindow();
-                    var isTrueButton = rangeWindow.ShowDialog();
-                    if (isTrueButton == true)
+                    if (rangeWindow.ShowDialog() == true)
                     {
                         switch (rangeWindow.rangeSelectIndex)
                         {

@@ -50,13 +50,13 @@ namespace DevBMSStudio.Views
             // the selected pack object, not against the view model set in the constructor.
             MainGrid.DataContext = DevMainViewModel.GetInstance().CurrentSelectPack;
 
-            BindingOperations.SetBinding(txtTotalV, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((int)FrameHead.CarData));
-            BindingOperations.SetBinding(txtTotalA, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((int)FrameHead.CarCurrent));
-            BindingOperations.SetBinding(txtRemainCapacity, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((int)FrameHead.CarRemainCapacity));
+            BindingOperations.SetBinding(txtTotalV, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((ushort)FrameHead.CarData));
+            BindingOperations.SetBinding(txtTotalA, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((ushort)FrameHead.CarCurrent));
+            BindingOperations.SetBinding(txtRemainCapacity, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((ushort)FrameHead.CarRemainCapacity));
             //当前最大温度
-            BindingOperations.SetBinding(txtMaxCellT, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((int)FrameHead.CarTemperatureMax));
+            BindingOperations.SetBinding(txtMaxCellT, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((ushort)FrameHead.CarTemperatureMax));
             //当前最小温度
-            BindingOperations.SetBinding(txtMinCellT, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((int)FrameHead.CarTemperatureMin));
+            BindingOperations.SetBinding(txtMinCellT, TextBlock.TextProperty, DevMainViewModel.GetInstance().GetMonitorBinding((ushort)FrameHead.CarTemperatureMin));
 
             //如果当前已加载 读取制造商信息
             if (this.IsLoaded && !DevMainViewModel.GetInstance().ParallelMonitor)

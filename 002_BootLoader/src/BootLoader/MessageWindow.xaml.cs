@@ -88,9 +88,8 @@ namespace BootLoader
             dt.Columns.Add((string)Application.Current.Resources["UIMessageLength"]);
             dt.Columns.Add((string)Application.Current.Resources["UIMessageContent"]);
             dt.Columns.Add((string)Application.Current.Resources["UIMessageRemark"]);
-            foreach (MessageModel item in MessageList)
+            foreach (MessageModel model in MessageList)
             {
-                MessageModel model = item;
                 System.Data.DataRow dr = dt.NewRow();
                 dr[(string)Application.Current.Resources["UIMessageDirection"]] = model.MessageDirection;
                 dr[(string)Application.Current.Resources["UIMessageTime"]] = model.MessageTime;
