@@ -23,7 +23,7 @@ namespace DevBMSStudio.Common
         /// <summary>
         /// 协议文件全路径
         /// </summary>
-        public static string main_RtuDir;
+        public static string main_RtuFilePath;
 
         /// <summary>
         /// 升级程序进程

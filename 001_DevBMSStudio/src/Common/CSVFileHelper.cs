@@ -11,7 +11,7 @@ namespace DevBMSStudio.Common
 {
     /// <summary>
     /// CSV files: the header row holds the column names. Compiled into UpdateBMS, whose windows
-    /// call SaveFileCSV under the name Common; DevBMSStudio reaches it through that reference.
+    /// save with it; DevBMSStudio reaches it through that reference.
     /// </summary>
     public static class CSVFileHelper
     {

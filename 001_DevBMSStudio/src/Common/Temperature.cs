@@ -19,12 +19,12 @@ namespace DevBMSStudio.Common
         }
 
         /// <summary>
-        /// Converts a value given in the unit para into unit; unchanged unless both are temperatures.
+        /// Converts a value given in fromUnit into toUnit; unchanged unless both are temperatures.
         /// </summary>
-        public static decimal Get(string unit, decimal value, string para)
+        public static decimal Get(string toUnit, decimal value, string fromUnit)
         {
-            TmprType from = GetType(para);
-            TmprType to = GetType(unit);
+            TmprType from = GetType(fromUnit);
+            TmprType to = GetType(toUnit);
             if (from == TmprType.NonTmpr || to == TmprType.NonTmpr)
                 return value;
 

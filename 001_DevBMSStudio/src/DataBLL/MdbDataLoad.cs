@@ -372,9 +372,9 @@ namespace DevBMSStudio.DataBLL
                 {
                     if (dbType.InHistory && dbType.VarIsDisplay)
                     {
-                        StateVarModel hisDigitVarDef = BLLCommon.Copy<StateVarModel>(dbType);
-                        hisDigitVarDef.ByteIndex += studioCtrl.HistoryPICDeviation;
-                        item.HistoryRecordStateList.Add(hisDigitVarDef);
+                        StateVarModel hisStateVarDef = BLLCommon.Copy<StateVarModel>(dbType);
+                        hisStateVarDef.ByteIndex += studioCtrl.HistoryPICDeviation;
+                        item.HistoryRecordStateList.Add(hisStateVarDef);
                     }
                 }
 

@@ -93,13 +93,13 @@ namespace DevBMSStudio.DataModels
             // DefaultPoint is '.'. Only the first separator kind found is swapped, at every place
             // it occurs, and one at position 0 is left as it is. Convert.ToDecimal then parses
             // with the current culture.
-            string ss = dr["scale"].ToString();
-            int ji = ss.IndexOfAny(new Char[] { ',', '.', '\'', ' ' });//check for any symbol
-            if (ji > 0)
+            string scaleText = dr["scale"].ToString();
+            int separatorIndex = scaleText.IndexOfAny(new Char[] { ',', '.', '\'', ' ' });//check for any symbol
+            if (separatorIndex > 0)
             {
-                ss = ss.Replace(ss[ji], Settings.Default.DefaultPoint);//Change according to selection
+                scaleText = scaleText.Replace(scaleText[separatorIndex], Settings.Default.DefaultPoint);//Change according to selection
             }
-            VarScale = Convert.ToDecimal(ss);
+            VarScale = Convert.ToDecimal(scaleText);
             VarByteNum = Convert.ToInt32(dr["byte"]);
             VarByteIndex = Convert.ToInt32(dr["byteIndex"]);
             HasSign = Convert.ToInt32(dr["hasSign"]) == 1 ? true : false;

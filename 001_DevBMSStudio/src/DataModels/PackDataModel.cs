@@ -63,11 +63,11 @@ namespace DevBMSStudio.DataModels
                     if (Properties.Settings.Default.ParallelMonitor)
                     {
                         // Offline timeout in ms: the larger of CommOverTime and RefreshInterval,
-                        // times the count of online packs, times 2000, times 3. For example, with
+                        // times the count of flagged packs, times 2000, times 3. For example, with
                         // CommOverTime 1, RefreshInterval 2 and three packs flagged, the timeout
                         // is 2 * 3 * 2000 * 3 = 36000 ms. If no pack is flagged, the count is 0,
                         // so the time is 0 and the timer fires at once.
-                        double time = Math.Max((double)Properties.Settings.Default.CommOverTime, Properties.Settings.Default.RefreshInterval) * GetOnlineCnt(Properties.Settings.Default.PacksFlag) * 2000d * 3d;
+                        double time = Math.Max((double)Properties.Settings.Default.CommOverTime, Properties.Settings.Default.RefreshInterval) * GetSelectedCnt(Properties.Settings.Default.PacksFlag) * 2000d * 3d;
 
                         // The callback runs on a thread-pool thread, not the UI thread. It marks
                         // the pack offline and not parallel, so every PropertyChanged it raises
@@ -124,9 +124,9 @@ namespace DevBMSStudio.DataModels
         }
 
         /// <summary>
-        /// 统计标志中在线的Pack数量
+        /// 统计标志中选中的Pack数量
         /// </summary>
-        public static int GetOnlineCnt(uint flags)
+        public static int GetSelectedCnt(uint flags)
         {
             // Counts the set bits among the low TotalPackNum bits of flags. For example, flags
             // 0b1011 with TotalPackNum 4 gives 3. Bits at TotalPackNum and above are ignored. In

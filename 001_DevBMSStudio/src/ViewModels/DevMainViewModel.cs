@@ -380,11 +380,11 @@ namespace DevBMSStudio.ViewModels
                         // more bytes arrive before accepting 5 as the answer.
                         if (bytesToRead == 5)//错误报文接收
                         {
-                            long test2 = Util.QuerySystemTime();
+                            long waitStart = Util.QuerySystemTime();
                             while (true)
                             {
                                 bytesToRead = mainSerialPort.BytesToRead;
-                                if (bytesToRead > 5 || Util.QuerySystemTime() - test2 > 200 * 1000) //测试时平均间隔50~66ms,设置判断为 200
+                                if (bytesToRead > 5 || Util.QuerySystemTime() - waitStart > 200 * 1000) //测试时平均间隔50~66ms,设置判断为 200
                                     break;
                                 Thread.Sleep(1);
                             }
@@ -661,11 +661,11 @@ namespace DevBMSStudio.ViewModels
             }
 
             //2019/06/30 报警遥测量：没报警显示N，报警显示Y
-            foreach (var var in pack.TeleMeterOtherList)
+            foreach (var otherVar in pack.TeleMeterOtherList)
             {
                 // Maps the Off prompt of a normal alarm to its On form so it displays as active.
                 // Other statuses are unchanged.
-                var.VarPromptStatus = (var.VarPromptStatus == "NormalOff") ? "NormalOn" : var.VarPromptStatus;
+                otherVar.VarPromptStatus = (otherVar.VarPromptStatus == "NormalOff") ? "NormalOn" : otherVar.VarPromptStatus;
             }
 
             //2019/2/26 报警量显示模式
@@ -1397,11 +1397,11 @@ namespace DevBMSStudio.ViewModels
             newRow[(string)Application.Current.Resources["UITime"]] = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             newRow[(string)Application.Current.Resources["UIMode"]] = pack.WorkModeText;
 
-            foreach (var var in pack.realRecordDataDefList)
+            foreach (var digitVar in pack.realRecordDataDefList)
             {
-                if (var.VarIsDisplay)
+                if (digitVar.VarIsDisplay)
                 {
-                    newRow[var.VarNameUnit] = BLLCommon.GeDataByScale(var.VarScale, var.VarValue);
+                    newRow[digitVar.VarNameUnit] = BLLCommon.GeDataByScale(digitVar.VarScale, digitVar.VarValue);
                 }
             }
 
@@ -1487,21 +1487,21 @@ namespace DevBMSStudio.ViewModels
         /// <param name="pack"></param>
         public void UpdateWarnOnStateData(PackDataModel pack)
         {
-            foreach (var var in pack.WarnStateList)
+            foreach (var warnState in pack.WarnStateList)
             {
                 // Keeps WarnStateOnList in step with active states: add when one turns on, remove
                 // when it turns off. Order stays first-on, first-listed.
-                int index = pack.WarnStateOnList.IndexOf(var);
+                int index = pack.WarnStateOnList.IndexOf(warnState);
                 if (index == -1)
                 {
-                    if (var.StateValue)
+                    if (warnState.StateValue)
                     {
-                        pack.WarnStateOnList.Add(var);
+                        pack.WarnStateOnList.Add(warnState);
                     }
                 }
                 else
                 {
-                    if (!var.StateValue)
+                    if (!warnState.StateValue)
                         pack.WarnStateOnList.RemoveAt(index);
                 }
             }
@@ -1524,10 +1524,10 @@ namespace DevBMSStudio.ViewModels
             string spanLine = "\r\n";
 
             //获得行数据（跳过第一列）
-            IEnumerable<string> collectionTableHead = (from dataColumn in dataRow.ItemArray.Skip(1) select dataColumn.ToString()).ToArray();
+            IEnumerable<string> rowValues = (from cellValue in dataRow.ItemArray.Skip(1) select cellValue.ToString()).ToArray();
 
             //将行数据用分割符拼接成一行文本
-            returnBuilder.Append(String.Join(spanTable, collectionTableHead));
+            returnBuilder.Append(String.Join(spanTable, rowValues));
 
             //换行（添加换行符）
             returnBuilder.Append(spanTable);

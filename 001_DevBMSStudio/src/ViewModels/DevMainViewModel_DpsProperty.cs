@@ -28,7 +28,7 @@ using Window = System.Windows.Window;
 namespace DevBMSStudio.ViewModels
 {
     /// <summary>
-    /// 以下为BingDing的属性，为TextBox、ComboBox提供数据
+    /// 以下为Binding的属性，为TextBox、ComboBox提供数据
     /// DevMainViewModel只是作为BMSMainWindow的ViewModel存在的
     /// </summary>
     public partial class DevMainViewModel : ViewModelBase
@@ -42,7 +42,7 @@ namespace DevBMSStudio.ViewModels
         public Task PackParallelMonitorTask = null;
         public ProgressDialog progressDialog;
         public OperationPromptDialog operationPromptDialog;
-        public FrameRecordDialog frd;
+        public FrameRecordDialog frameRecordDialog;
 
         public SerialPort mainSerialPort = new SerialPort();
         public CancellationTokenSource ctsParallel = new CancellationTokenSource();
@@ -55,8 +55,8 @@ namespace DevBMSStudio.ViewModels
         public DevMainViewModel()
         {
             // Reads the culture's decimal separator from how 3.4 formats, for example '.' or ','.
-            char fff = 3.4f.ToString().ToCharArray()[1];
-            Settings.Default.DefaultPoint = fff;
+            char decimalSeparator = 3.4f.ToString().ToCharArray()[1];
+            Settings.Default.DefaultPoint = decimalSeparator;
             Settings.Default.Save();
 
             //创建一个新的 BackgroundWorker 类实例，BackgroundWorker工作线程（防止线程阻塞，引用后台线程在子线程中完成数据的监控与发送。）
@@ -186,7 +186,7 @@ namespace DevBMSStudio.ViewModels
             }
 
             //需要大于0
-            TotalSelectCnt = PackDataModel.GetOnlineCnt(Settings.Default.PacksFlag);//Settings.Default.PacksFlag用来区分是否选择并机对应的Pack
+            TotalSelectCnt = PackDataModel.GetSelectedCnt(Settings.Default.PacksFlag);//Settings.Default.PacksFlag用来区分是否选择并机对应的Pack
             Settings.Default.Save();
         }
 
@@ -230,7 +230,7 @@ namespace DevBMSStudio.ViewModels
                 // from the ABU folder.
                 if (value.Equals("ABU"))
                 {
-                    BLLCommon.main_RtuDir = AppDomain.CurrentDomain.BaseDirectory + "ABU\\ProtocolRtu.dat";  //协议文件
+                    BLLCommon.main_RtuFilePath = AppDomain.CurrentDomain.BaseDirectory + "ABU\\ProtocolRtu.dat";  //协议文件
                     IsABU = true;
                     PackDataModelList.Clear();
                     PackDataModelList.Add(new PackDataModel(@"ABU", 0xE0));//Pack，索引寄存器地址   TotalPackNum固定224
@@ -248,7 +248,7 @@ namespace DevBMSStudio.ViewModels
                         PackDataModelList[i].IsParallel = ((packsFlag & (1 << i)) != 0);
                     }
 
-                    BLLCommon.main_RtuDir = AppDomain.CurrentDomain.BaseDirectory + "BMS\\ProtocolRtu.dat";//协议文件
+                    BLLCommon.main_RtuFilePath = AppDomain.CurrentDomain.BaseDirectory + "BMS\\ProtocolRtu.dat";//协议文件
                     IsABU = false;
                 }
 
@@ -339,7 +339,7 @@ namespace DevBMSStudio.ViewModels
 
         /// <summary>
         /// 标志位数量
-        /// _totalSelectCnt只能为TotalSelectCnt的setProperty中改变，即并机标志位改变时获取并机数目。
+        /// totalSelectCnt只能为TotalSelectCnt的setProperty中改变，即并机标志位改变时获取并机数目。
         /// 此增减用来决定通讯是否全部完成
         /// </summary>
         public int TotalSelectCnt
@@ -360,7 +360,7 @@ namespace DevBMSStudio.ViewModels
             byte i = 0;
             uint packFlag = Settings.Default.PacksFlag;
             // A flag with no pack selected below TotalPackNum falls back to bit 0, pack 0's.
-            packFlag = PackDataModel.GetOnlineCnt(packFlag) == 0 ? 1U : packFlag;
+            packFlag = PackDataModel.GetSelectedCnt(packFlag) == 0 ? 1U : packFlag;
             while (true)
             {
                 if (i > TotalPackNum - 1) i = 0;
@@ -385,7 +385,7 @@ namespace DevBMSStudio.ViewModels
             // selected bit in range it falls back to pack 0.
             byte i = (byte)curPackIndex;
             uint packFlag = Settings.Default.PacksFlag;
-            packFlag = PackDataModel.GetOnlineCnt(packFlag) == 0 ? 1U : packFlag;
+            packFlag = PackDataModel.GetSelectedCnt(packFlag) == 0 ? 1U : packFlag;
             while (true)
             {
                 i++;
@@ -589,7 +589,7 @@ namespace DevBMSStudio.ViewModels
         public bool ShowPortWindow()
         {
             SerialPortWindow pWin = new SerialPortWindow(mainSerialPort);
-            if (frd != null)
+            if (frameRecordDialog != null)
             {
                 pWin.Topmost = true;
             }
@@ -707,9 +707,9 @@ namespace DevBMSStudio.ViewModels
                                 PackDataModelList[i].IsParallel = false;
                         }
                     }
-                    if (frd != null)
+                    if (frameRecordDialog != null)
                     {
-                        frd.SetParallelSource();
+                        frameRecordDialog.SetParallelSource();
                     }
                     AlterOperateModeAction?.Invoke();
 
@@ -758,16 +758,16 @@ namespace DevBMSStudio.ViewModels
             {
                 Action showAction = () =>
                 {
-                    if (frd != null)
+                    if (frameRecordDialog != null)
                     {
-                        frd.WindowState = WindowState.Normal;
-                        frd.Activate();
+                        frameRecordDialog.WindowState = WindowState.Normal;
+                        frameRecordDialog.Activate();
                     }
                     else
                     {
-                        frd = new FrameRecordDialog();
-                        frd.Owner = MainWindowInstance;
-                        frd.Show();
+                        frameRecordDialog = new FrameRecordDialog();
+                        frameRecordDialog.Owner = MainWindowInstance;
+                        frameRecordDialog.Show();
                     }
                 };
                 Func<bool> canSend = () =>

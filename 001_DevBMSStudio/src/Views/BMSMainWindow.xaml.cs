@@ -26,7 +26,7 @@ namespace DevBMSStudio.Views
             DataContext = vm;
             vm.MainWindowInstance = this;
             vm.DispatcherAction = action => Dispatcher.Invoke(action);
-            vm.ScrollAction = name => vm.frd?.ScrollToEnd(name);
+            vm.ScrollAction = name => vm.frameRecordDialog?.ScrollToEnd(name);
             vm.AlterOperateModeAction = ShowMonitor;
             vm.BoardModel = Settings.Default.BoardModel;
             LoadProtocol();
@@ -40,10 +40,10 @@ namespace DevBMSStudio.Views
         /// </summary>
         private void LoadProtocol()
         {
-            string strErr = MdbDataLoad.ProtocolFileLoadMain(BLLCommon.main_RtuDir, BLLCommon.studioCtrl, vm.PackDataModelList);
+            string strErr = MdbDataLoad.ProtocolFileLoadMain(BLLCommon.main_RtuFilePath, BLLCommon.studioCtrl, vm.PackDataModelList);
             if (strErr != string.Empty)
             {
-                DXMessageBox.Show(BLLCommon.main_RtuDir + "\r\n" + strErr, (string)Application.Current.Resources["CSPrompt"], MessageBoxButton.OK, MessageBoxImage.Error);
+                DXMessageBox.Show(BLLCommon.main_RtuFilePath + "\r\n" + strErr, (string)Application.Current.Resources["CSPrompt"], MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

@@ -50,7 +50,7 @@ namespace DevBMSStudio.Views
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            vm.frd = null;
+            vm.frameRecordDialog = null;
         }
     }
 }

@@ -67,7 +67,7 @@ namespace DevBMSStudio.Views
             }
 
             // Reapplies the saved compact or full alarm choice to the newly selected pack's lists.
-            GetAlarmListSource(BLLCommon.studioCtrl.CompactWarn);//刷新报警信息
+            SetAlarmListSource(BLLCommon.studioCtrl.CompactWarn);//刷新报警信息
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -110,7 +110,7 @@ namespace DevBMSStudio.Views
         /// </summary>
         private void TlbAlarm_CheckEvent(object sender, RoutedEventArgs e)
         {
-            GetAlarmListSource(true);
+            SetAlarmListSource(true);
         }
 
         /// <summary>
@@ -118,10 +118,10 @@ namespace DevBMSStudio.Views
         /// </summary>
         private void TlbAlarm_Unchecked(object sender, RoutedEventArgs e)
         {
-            GetAlarmListSource(false);
+            SetAlarmListSource(false);
         }
 
-        public void GetAlarmListSource(bool isCompact)
+        public void SetAlarmListSource(bool isCompact)
         {
             // Saves the choice, so the next selection or load reuses this mode.
             BLLCommon.studioCtrl.CompactWarn = isCompact;

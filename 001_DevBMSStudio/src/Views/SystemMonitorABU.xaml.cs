@@ -64,7 +64,7 @@ namespace DevBMSStudio.Views
                 ReadOtherInfo();
             }
 
-            GetAlarmListSource(BLLCommon.studioCtrl.CompactWarn);
+            SetAlarmListSource(BLLCommon.studioCtrl.CompactWarn);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace DevBMSStudio.Views
             //工具栏告警
             if (BLLCommon.studioCtrl.CompactWarn)
             {
-                // Checking the toggle raises Checked or Unchecked, which calls GetAlarmListSource
+                // Checking the toggle raises Checked or Unchecked, which calls SetAlarmListSource
                 // and writes the same CompactWarn value back. If the state already matches, no
                 // event fires, so the list keeps whatever SetBinding last assigned.
                 TlbAlarm.IsChecked = true;
@@ -119,18 +119,18 @@ namespace DevBMSStudio.Views
         /// <param name="e"></param>
         private void TlbAlarm_CheckEvent(object sender, RoutedEventArgs e)
         {
-            GetAlarmListSource(true);
+            SetAlarmListSource(true);
         }
 
         private void TlbAlarm_Unchecked(object sender, RoutedEventArgs e)
         {
-            GetAlarmListSource(false);
+            SetAlarmListSource(false);
         }
         /// <summary>
         /// 获取告警状态信息显示
         /// </summary>
         /// <param name="isCompact"></param>
-        public void GetAlarmListSource(bool isCompact)
+        public void SetAlarmListSource(bool isCompact)
         {
             // The choice is stored globally before the list is swapped, so the next SetBinding or
             // Loaded uses the same compact or full mode for a newly selected pack.

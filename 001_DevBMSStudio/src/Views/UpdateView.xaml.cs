@@ -78,8 +78,8 @@ namespace DevBMSStudio.Views
                 // The name is given without the ".exe" extension, as GetProcessesByName matches on
                 // it; any running updater is brought forward instead of a second one being
                 // started.
-                Process[] currentProgress = Process.GetProcessesByName("UpdateBMS");
-                if (currentProgress.Length == 0)
+                Process[] runningUpdaters = Process.GetProcessesByName("UpdateBMS");
+                if (runningUpdaters.Length == 0)
                 {
                     BLLCommon.mainProcess.Start(); //启动应用程序                 
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
-using Common = DevBMSStudio.Common.CSVFileHelper;
+using DevBMSStudio.Common;
 
 namespace BootLoader
 {
@@ -98,7 +98,7 @@ namespace BootLoader
                 dr[(string)Application.Current.Resources["UIMessageRemark"]] = model.Mark;
                 dt.Rows.Add(dr);
             }
-            Common.SaveFileCSV((string)Application.Current.Resources["UIMessageTitle"], dt, true);
+            CSVFileHelper.SaveFileCSV((string)Application.Current.Resources["UIMessageTitle"], dt, true);
         }
 
         private void clearButton_Click(object sender, RoutedEventArgs e)

@@ -34,8 +34,8 @@ namespace BootLoader {
         /// <typeparam name="T"></typeparam>
         /// <param name="item"></param>
         /// <param name="value"></param>
-        /// <param name="VarName"></param>
-         protected virtual void SetProperty<T>(ref T item, T value, string VarName)
+        /// <param name="propertyName"></param>
+         protected virtual void SetProperty<T>(ref T item, T value, string propertyName)
         {
             // Raise PropertyChanged only when EqualityComparer<T>.Default reports a real
             // difference, so assigning the same value again triggers no binding refresh.
@@ -44,7 +44,7 @@ namespace BootLoader {
                 // Assign the field before raising the event, so handlers that read the property
                 // already see the new value.
                 item = value;
-                OnPropertyChanged(new PropertyChangedEventArgs(VarName));
+                OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
             }
         }
     }
