@@ -67,7 +67,7 @@ namespace DevBMSStudio.DataModels
                         // CommOverTime 1, RefreshInterval 2 and three packs flagged, the timeout
                         // is 2 * 3 * 2000 * 3 = 36000 ms. If no pack is flagged, the count is 0,
                         // so the time is 0 and the timer fires at once.
-                        double time = Math.Max((double)Properties.Settings.Default.CommOverTime, Properties.Settings.Default.RefreshInterval) * GetSelectedCnt(Properties.Settings.Default.PacksFlag) * 2000d * 3d;
+                        double time = Math.Max(Properties.Settings.Default.CommOverTime, Properties.Settings.Default.RefreshInterval) * GetSelectedCnt(Properties.Settings.Default.PacksFlag) * 2000d * 3d;
 
                         // The callback runs on a thread-pool thread, not the UI thread. It marks
                         // the pack offline and not parallel, so every PropertyChanged it raises
